@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class SceneFadeInOut : MonoBehaviour {
+
+	void Start() {
+	}
+
+	void Update() {
+	}
+}

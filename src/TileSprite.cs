@@ -1,0 +1,9 @@
+using UnityEngine;
+
+
+[ExecuteInEditMode]
+public class TileSprite : MonoBehaviour {
+	private void Awake () {
+
+	}
+}
