@@ -118,6 +118,7 @@ public class Player : MonoBehaviour {
 		velocity.y += gravity * Time.deltaTime;
 		controller.Move (velocity * Time.deltaTime);
 		if (Input.GetKey (KeyCode.C) && controller.collisions.below && !GetComponent<Manager>().gameOver && canMove) {
+			cover = true;
 		} else {
 			cover = false;
 		}
@@ -137,7 +138,7 @@ public class Player : MonoBehaviour {
 		if (cover) {
 			//anims
 			sprite.GetComponent<Animator> ().SetBool ("cover", true);
-			GetComponent<BoxCollider2D> ().offset = new Vector2 (GetComponent<BoxCollider2D> ().offset.x, -0.15f);
+			GetComponent<BoxCollider2D> ().offset = new Vector2 (GetComponent<BoxCollider2D> ().offset.x, -0.225f);
 			GetComponent<BoxCollider2D> ().size = new Vector2 (GetComponent<BoxCollider2D> ().size.x, 0.35f);
 		} else {
 			sprite.GetComponent<Animator> ().SetBool ("cover", false);

@@ -54,4 +54,21 @@ public class JobTests {
 		Assert.Equal (59.85f, player.transform.position.x, 2);
 		Assert.Equal (0.4f, player.transform.position.y, 2);
 	}
+
+	[Fact]
+	public void CoverHoldsWhileCIsHeldOnTheFloor() {
+		Player p = player.GetComponent<Player> ();
+		BoxCollider2D box = player.GetComponent<BoxCollider2D> ();
+		Engine.Run (30);
+		Engine.Run (30, "C");
+		Assert.True (p.cover);
+		Assert.True (p.sprite.GetComponent<Animator> ().GetBool ("cover"));
+		Assert.Equal (0.35f, box.size.y);
+		Engine.Run (1);
+		Assert.False (p.cover);
+		Assert.Equal (0.56f, box.size.y);
+		Engine.Run (1, "Jump");
+		Engine.Run (5, "C");
+		Assert.False (p.cover);
+	}
 }
