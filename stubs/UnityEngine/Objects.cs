@@ -34,12 +34,12 @@ namespace UnityEngine {
 
 		// Copies the original's object, with its components and children; returns the copy of the original.
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object {
-			GameObject source = original as GameObject ?? ((Component)(Object)original).gameObject;
+			GameObject source = original as GameObject ?? (original as Component).gameObject;
 			GameObject copy = Engine.Copy(source, null);
 			copy.transform.position = position;
 			copy.transform.rotation = rotation;
 			Engine.Awake(copy);
-			return (original is GameObject) ? copy as T : copy.components[source.components.IndexOf((Component)(Object)original)] as T;
+			return copy as T ?? copy.components[source.components.IndexOf(original as Component)] as T;
 		}
 	}
 
