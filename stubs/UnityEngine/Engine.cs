@@ -102,11 +102,11 @@ namespace UnityEngine {
 			touching = now;
 		}
 
+		// Each side's behaviours get the message with the other side's collider.
 		static void Send(string message, Collider2D a, Collider2D b) {
-			foreach (MonoBehaviour m in a.gameObject.components.OfType<MonoBehaviour>().ToArray())
-				Call(m, message, b);
-			foreach (MonoBehaviour m in b.gameObject.components.OfType<MonoBehaviour>().ToArray())
-				Call(m, message, a);
+			foreach (var (self, other) in new[] { (a, b), (b, a) })
+				foreach (MonoBehaviour m in self.gameObject.components.OfType<MonoBehaviour>().ToArray())
+					Call(m, message, other);
 		}
 
 		internal static void Call(MonoBehaviour b, string message, params object[] args) {
