@@ -45,9 +45,9 @@ public class Money : MonoBehaviour {
 		velocity.x = Mathf.SmoothDamp (velocity.x, targetVelocityX, ref velocityXSmoothing, (controller.collisions.below)?accelerationTimeGrounded:accelerationTimeAirborne);
 		velocity.y += gravity * Time.deltaTime;
 
-		// Once the target speed falls to 0.1 or below, Move is skipped, so the cash stops
-		// completely, including falling.
-		if (Mathf.Abs (targetVelocityX) > 0.1) {
+		// Once the target speed falls to 0.1 or below, Move is skipped on the ground, so the cash
+		// stops there; in the air it keeps falling.
+		if (Mathf.Abs (targetVelocityX) > 0.1 || !controller.collisions.below) {
 			controller.Move (velocity * Time.deltaTime);
 		}
 

@@ -23,6 +23,7 @@ public class Shoot : MonoBehaviour {
 	void Update() {
 		rayLength = 4.5f;
 		target = GetComponent<Badboy>().target;
+		GetComponent<Badboy> ().asTargetInSight = false;
 		if (target != null) {
 			RaycastHit2D hit = Physics2D.Raycast (eye.position, target.transform.position - transform.position, rayLength, collisionLayer);
 			if (hit) {

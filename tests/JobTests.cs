@@ -187,6 +187,10 @@ public class JobTests {
 		float landedAt = cash.position.x;
 		Engine.Run (30);
 		Assert.Equal (landedAt, cash.position.x);
+		Money slow = Object.Instantiate (p.GetComponent<ThrowMoney> ().money, new Vector3 (2, 3, 0), Quaternion.identity).GetComponent<Money> ();
+		Engine.Run (60);
+		Assert.True (slow.canPick);
+		Assert.Equal (0.05f, slow.transform.position.y, 2);
 	}
 
 	[Fact]
@@ -245,6 +249,9 @@ public class JobTests {
 		Engine.Run (120);
 		Assert.Equal ("shoot", enemy.GetComponent<AudioSource> ().played.name);
 		Assert.Equal (2, m.life);
+		Assert.True (enemy.asTargetInSight);
+		Put (30);
+		Assert.False (enemy.asTargetInSight);
 	}
 
 	[Fact]
