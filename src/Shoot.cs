@@ -62,7 +62,7 @@ public class Shoot : MonoBehaviour {
 		}
 		if (timer == 0) {
 				sprite.GetComponent<Animator> ().SetBool ("shoot", true);
-				GameObject go = Instantiate (bulletPrefab, pistolPos.position, Quaternion.identity) as GameObject;
+				GameObject go = Instantiate (bulletPrefab, pistolPos.position, Quaternion.identity);
 				go.GetComponent<bullet> ().direction = direction;
 				//bullet shooting vector calcul
 				Vector3 rotationVector = Vector3.Cross (Vector3.forward, direction);

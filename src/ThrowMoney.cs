@@ -14,7 +14,7 @@ public class ThrowMoney : MonoBehaviour {
 	void Update () {
 		if (Input.GetButtonDown("Throw") && GetComponent<Manager> ().money >= 5000  &&
 			!GetComponent<Manager>().gameOver && GetComponent<Player> ().canMove) {
-			GameObject go = Instantiate (money, moneySpawn.position, Quaternion.identity) as GameObject;
+			GameObject go = Instantiate (money, moneySpawn.position, Quaternion.identity);
 			go.GetComponent<Money> ().velocity.y = 6;
 			go.GetComponent<Money> ().targetVelocityX = Mathf.Sign (GetComponent<Player> ().velocity.x) * 20;
 			GetComponent<Manager> ().money -= GetComponent<Manager> ().throwCost;
