@@ -12,7 +12,7 @@ public class ThrowMoney : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		if (Input.GetButtonDown("Throw") && GetComponent<Manager> ().money >= 5000  &&
+		if (Input.GetButtonDown("Throw") && GetComponent<Manager> ().money >= GetComponent<Manager> ().throwCost  &&
 			!GetComponent<Manager>().gameOver && GetComponent<Player> ().canMove) {
 			GameObject go = Instantiate (money, moneySpawn.position, Quaternion.identity);
 			go.GetComponent<Money> ().velocity.y = 6;
